@@ -1,0 +1,11 @@
+public class OnIAPInitializedEvent : GameEvent
+{
+}
+
+public class OnIAPPurchaseEvent : GameEvent
+{
+}
+
+public class OnIAPPurchaseFailEvent : GameEvent
+{
+}
