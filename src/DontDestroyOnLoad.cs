@@ -5,7 +5,7 @@ public class DontDestroyOnLoad : MonoBehaviour
 	// Use this for initialization
 	void Start ()
 	{
-		
+		DontDestroyOnLoad(gameObject);
 	}
 	
 	// Update is called once per frame

@@ -5,10 +5,10 @@ public class PersistentVariable<T>
     string _key;
     T _defaultValue;
 
-    public PersistentVariable(string playerPrefKey, T defaultValue)
+    public PersistentVariable(string key, T defaultValue)
     {
         _init = false;
-        _key = playerPrefKey;
+        _key = key;
         _defaultValue = defaultValue;
     }
 

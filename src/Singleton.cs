@@ -1,0 +1,19 @@
+/// <summary>
+/// Plain single instance, created on first access.
+/// </summary>
+public class Singleton<T> where T : class, new()
+{
+    static T _instance;
+
+    public static T Instance
+    {
+        get
+        {
+            if (_instance == null)
+            {
+                _instance = new T();
+            }
+            return _instance;
+        }
+    }
+}
