@@ -28,6 +28,21 @@ public abstract class GameTestBase : IDisposable
         typeof(Singleton<SaveManager>).GetField("_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
     }
 
+    /// <summary>Starts the example as a player build starts: Preload, then the Game scene.</summary>
+    protected static void Open() { Example.Open(); }
+
+    /// <summary>Runs one example command (tap, drag DX, wait S, click NAME, ...) and returns what it printed.</summary>
+    protected static string Do(string command) { return Example.Execute(command); }
+
+    protected static string Screen() { return Example.Show(); }
+
+    /// <summary>Stores values through the game's own SaveManager, as an earlier session would have.</summary>
+    protected static void Saved(params (string key, object value)[] values)
+    {
+        foreach (var (key, value) in values) Singleton<SaveManager>.Instance.Set(key, value);
+        NewSession();
+    }
+
     public void Dispose()
     {
         EngineHost.Reset();
