@@ -19,6 +19,7 @@ public abstract class GameTestBase : IDisposable
             Environment.SetEnvironmentVariable(name, null);
         EngineHost.Reset();
         SdkTestControls.Reset();
+        SocialTestControls.Reset();
         NewSession();
     }
 
