@@ -353,7 +353,8 @@ namespace UnityEngine
 
             // Axis: prefer one along which the body was still apart before this step's move (vertical
             // first, so sliding over seams between ground pieces does not catch on their edges);
-            // otherwise the axis of least penetration.
+            // otherwise, when it was inside already (a trigger turned solid around it), the axis it
+            // moved along most; else the axis of least penetration.
             Vector3 move = body.stepMove;
             Vector3 pMin = mins[m] - move, pMax = maxs[m] - move;
             float[] pen = { ox, oy, oz };
@@ -365,14 +366,16 @@ namespace UnityEngine
             if (axis < 0)
             {
                 axis = 0;
-                for (int k = 1; k < 3; k++) if (pen[k] < pen[axis]) axis = k;
+                for (int k = 1; k < 3; k++)
+                    if (move.sqrMagnitude > 0f ? Mathf.Abs(move[k]) > Mathf.Abs(move[axis]) : pen[k] < pen[axis]) axis = k;
             }
             float prevCenter = (pMin[axis] + pMax[axis]) * 0.5f, otherCenter = (mins[o][axis] + maxs[o][axis]) * 0.5f;
             float sign = prevCenter >= otherCenter ? 1f : -1f;
             Vector3 normal = Vector3.zero;
             normal[axis] = sign;
 
-            Vector3 push = normal * pen[axis];
+            // Out through the side it came from, even when it is deeper than its own size.
+            Vector3 push = normal * (sign > 0 ? maxs[o][axis] - mins[m][axis] : maxs[m][axis] - mins[o][axis]);
             Transform t = body.transform;
             t.position = t.position + push;
             for (int k = 0; k < cols.Count; k++)
