@@ -84,7 +84,6 @@ namespace UnityEngine
             set { if (m_Enabled != value) { m_Enabled = value; EngineLoop.Refresh(gameObject); } }
         }
         internal override bool SelfEnabled { get { return m_Enabled; } }
-        public bool isActiveAndEnabled { get { return live; } }
     }
 
     public sealed class Coroutine
@@ -205,11 +204,8 @@ namespace UnityEngine
         public Vector3 localPosition { get { return m_LocalPosition; } set { m_LocalPosition = value; } }
         public Quaternion localRotation { get { return m_LocalRotation; } set { m_LocalRotation = value; } }
         public Vector3 localScale { get { return m_LocalScale; } set { m_LocalScale = value; } }
-        public Vector3 localEulerAngles { get { return m_LocalRotation.eulerAngles; } set { m_LocalRotation = Quaternion.Euler(value); } }
 
         public Transform parent { get { return _parent; } set { SetParent(value); } }
-        public int childCount { get { return children.Count; } }
-        public Transform GetChild(int index) { return children[index]; }
         public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 
         public Vector3 position

@@ -449,7 +449,6 @@ namespace UnityEngine
         public static float deltaTime { get; internal set; }
         public static float unscaledDeltaTime { get; internal set; }
         public static float unscaledTime { get; internal set; }
-        public static float fixedDeltaTime { get { return EngineLoop.FixedDeltaTime; } }
         public static int frameCount { get; internal set; }
         public static float timeScale { get; set; } = 1;
     }
@@ -522,8 +521,6 @@ namespace UnityEngine
         public static void DeclareLayer(int layer, string name) { EngineLoop.layers[layer] = name; }
         /// <summary>Loads build scene 0 as a player build starts.</summary>
         public static void Start() { EngineLoop.LoadNow(0, LoadSceneMode.Single); }
-        /// <summary>Loads a build scene at once, in place of the loaded ones.</summary>
-        public static void Load(string scene) { EngineLoop.LoadNow(EngineLoop.SceneIndex(scene), LoadSceneMode.Single); }
         public static void Frame() { EngineLoop.Frame(FrameTime); }
         public static void Run(float seconds)
         {
