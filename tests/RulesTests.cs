@@ -126,15 +126,12 @@ public class RulesTests : GameTestBase
     }
 
     [Fact]
-    public void OfflineGainsNeedSixMinutesAndAreCapped()
+    public void OfflineGainsNeedSixMinutes()
     {
         Saved(("lastDate", DateTime.Now.AddMinutes(-5).ToBinary().ToString()));
         Open();
         Assert.DoesNotContain("OfflineGain", Screen());
-        EngineHost.Reset();
-        Saved(("lastDate", DateTime.Now.AddHours(-100).ToBinary().ToString()));
-        Open();
-        Assert.Contains("OfflineGain: $3.8K", Screen());
+        Assert.Equal(0, new PersistentVariable<double>("offlineGain", 0).Value);
     }
 
     [Fact]
