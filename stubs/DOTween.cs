@@ -13,12 +13,12 @@ namespace DG.Tweening
 
     public class Tween
     {
-        public float duration;
-        public float elapsed;
-        public float delay;
+        internal float duration;
+        internal float elapsed;
+        internal float delay;
         /// <summary>The object animated, or null (DOTween.To). A destroyed target kills the tween silently.</summary>
-        public UnityEngine.Object target;
-        public TweenCallback onComplete;
+        internal UnityEngine.Object target;
+        internal TweenCallback onComplete;
         /// <summary>Reads the start values; called once, when the delay is over.</summary>
         internal Action onStart;
         /// <summary>Applies the normalised progress t (0..1).</summary>
@@ -27,8 +27,6 @@ namespace DG.Tweening
         internal bool started;
 
         internal Tween() { }
-
-        public bool IsActive() => active;
 
         /// <summary>Stops the tween; with complete, snaps it to its end and calls onComplete first.
         /// Does nothing on a tween that is already finished or killed.</summary>
@@ -209,25 +207,16 @@ namespace DG.Tweening
         /// <summary>Fades the colour alpha of a Graphic (TextMeshProUGUI, TextMeshPro, Image).</summary>
         public static Tweener DOFade(this UnityEngine.UI.Graphic graphic, float endValue, float duration)
         {
-            float start = 0f;
-            var t = new Tweener { duration = duration, target = graphic };
-            t.onStart = () => start = graphic.color.a;
-            t.apply = p =>
-            {
-                Color c = graphic.color;
-                c.a = start + (endValue - start) * DOTween.OutQuad(p);
-                graphic.color = c;
-            };
-            return DOTween.Add(t);
+            var t = DOTween.To(() => graphic.color.a, a => { Color c = graphic.color; c.a = a; graphic.color = c; }, endValue, duration);
+            t.target = graphic;
+            return t;
         }
 
         public static Tweener DOFade(this CanvasGroup group, float endValue, float duration)
         {
-            float start = 0f;
-            var t = new Tweener { duration = duration, target = group };
-            t.onStart = () => start = group.alpha;
-            t.apply = p => group.alpha = start + (endValue - start) * DOTween.OutQuad(p);
-            return DOTween.Add(t);
+            var t = DOTween.To(() => group.alpha, a => group.alpha = a, endValue, duration);
+            t.target = group;
+            return t;
         }
     }
 }

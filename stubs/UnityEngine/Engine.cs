@@ -46,7 +46,7 @@ namespace UnityEngine
         public static IEnumerable<T> ActiveComponents<T>()
         {
             var list = new List<T>();
-            foreach (var c in all.ToArray())
+            foreach (var c in all)
                 if (c is T t && !c.destroyed && c.gameObject.activeInHierarchy) list.Add(t);
             return list;
         }
