@@ -63,12 +63,15 @@ public class BestScoreProgressBar : MonoBehaviour {
         _fillBarImage.fillAmount = _percent;
         Vector2 screenPosPercent = new Vector2(_percent, 0);
         Vector2 screenPosPercentBestScore = new Vector2(_bestScorePercent, 0);
-        // Placement uses the minimum anchor. anchoredPosition is zeroed so no old offset remains.
+        // Both horizontal anchors move to the fraction, so the icon slides without stretching.
+        // anchoredPosition is zeroed so no old offset remains.
         _characterIconTransform.anchorMin = screenPosPercent;
+        _characterIconTransform.anchorMax = new Vector2(_percent, _characterIconTransform.anchorMax.y);
         _characterIconTransform.anchoredPosition = Vector2.zero;
         // The marker stays hidden until a best distance above zero exists.
         _bestScoreIconTransform.gameObject.SetActive(MonoSingleton<ProgressBar>.Instance.BestDistance > 0);
         _bestScoreIconTransform.anchorMin = screenPosPercentBestScore;
+        _bestScoreIconTransform.anchorMax = new Vector2(_bestScorePercent, _bestScoreIconTransform.anchorMax.y);
         _bestScoreIconTransform.anchoredPosition = Vector2.zero;
     }
 }

@@ -298,9 +298,8 @@ public class IncrementalMenu : MonoBehaviour
         switch (UpgradeToTransform)
         {
             case 0:
-                // Only unaffordable rows are switched, in either direction; an affordable row
-                // keeps whatever listener it already has.
-                if (!PlayerStats.Instance.CanBuyPowerLevel())
+                // Only unaffordable rows are switched to video mode; any row is switched back.
+                if (!_Value || !PlayerStats.Instance.CanBuyPowerLevel())
                 {
                     Power.Button.interactable = true;
                     // Clears first so that repeated switches never stack two purchase handlers on
@@ -323,7 +322,7 @@ public class IncrementalMenu : MonoBehaviour
 
                 break;
             case 1:
-                if (!PlayerStats.Instance.CanBuySizeLevel())
+                if (!_Value || !PlayerStats.Instance.CanBuySizeLevel())
                 {
                     Size.Button.interactable = true;
                     Size.Button.onClick.RemoveAllListeners();
@@ -343,7 +342,7 @@ public class IncrementalMenu : MonoBehaviour
 
                 break;
             case 2:
-                if (!PlayerStats.Instance.CanBuyOfflineEarningsLevel())
+                if (!_Value || !PlayerStats.Instance.CanBuyOfflineEarningsLevel())
                 {
                     OfflineEarnings.Button.interactable = true;
                     OfflineEarnings.Button.onClick.RemoveAllListeners();

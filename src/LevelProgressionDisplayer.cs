@@ -42,6 +42,7 @@ public class LevelProgressionDisplayer : MonoBehaviour {
         _fillBarImage.fillAmount = _percent;
         Vector2 screenPosPercent = new Vector2(_percent, 0);
         _characterIconTransform.anchorMin = screenPosPercent;
+        _characterIconTransform.anchorMax = new Vector2(_percent, _characterIconTransform.anchorMax.y);
         _characterIconTransform.anchoredPosition = Vector2.zero;
     }
 }

@@ -134,7 +134,8 @@ public class PlayerJoystickMovement : MonoBehaviour
                 _rb.velocity = velocity.normalized * _maxSpeed;
             }
             CheckInput();
-            if (_moving)
+            // A touch that vanished without an Ended phase stops steering too.
+            if (_moving && Input.touchCount > 0)
             {
                 float inputDif = Input.GetTouch(0).position.x - _startInputPos.x;
                 Vector3 dragForce = new Vector3(inputDif / Screen.width, 0, 0);
@@ -180,7 +181,7 @@ public class PlayerJoystickMovement : MonoBehaviour
         }
         if (Input.touchCount > 0)
         {
-            if (Input.GetTouch(0).phase == TouchPhase.Ended)
+            if (Input.GetTouch(0).phase == TouchPhase.Ended || Input.GetTouch(0).phase == TouchPhase.Canceled)
             {
                 SetHorizontalVelocity(0);
                 _moving = false;

@@ -17,8 +17,17 @@ public class PlayerMovement : MonoBehaviour
     private Vector3 _startInputPos;
     private bool _canMove;
     private float _launchGameTime = -1;
+    private float _baseMaxSpeed;
+    private float _baseFirstImpulse;
 
     private Coroutine _speedUpCoroutine;
+
+    void Awake()
+    {
+        // The inspector values, which each launch starts again from.
+        _baseMaxSpeed = _maxSpeed;
+        _baseFirstImpulse = _firstImpulse;
+    }
 
     void OnEnable()
     {
@@ -44,8 +53,8 @@ public class PlayerMovement : MonoBehaviour
 
     void HandleOnLaunchGame(OnLaunchGameEvent e)
     {
-        // Called again on each launch, so under the StrongerGravity cohort the first impulse is
-        // multiplied again every launch, on top of the multiply from Start.
+        // Called again on each launch, so under the StrongerGravity cohort gravity and the first
+        // impulse follow the current size level.
         UpdateGravity();
 
         _launchGameTime = Time.time;
@@ -54,7 +63,9 @@ public class PlayerMovement : MonoBehaviour
         _rb.AddForce(transform.forward * _firstImpulse, ForceMode.Impulse);
         _rb.angularVelocity = Vector3.right * 1.5f;
 
-        // Stops the previous ramp so two coroutines never raise the cap at once.
+        // Stops the previous ramp so two coroutines never raise the cap at once, and each run
+        // starts from the base cap.
+        _maxSpeed = _baseMaxSpeed;
         if (_speedUpCoroutine != null)
             StopCoroutine(_speedUpCoroutine);
 
@@ -96,7 +107,7 @@ public class PlayerMovement : MonoBehaviour
         {
             // Gravity gets stronger with size level, e.g. level 5 gives a y of -120.
             Physics.gravity = new Vector3(0, -100 + -4 * PlayerStats.Instance.SizeLevel, 0);
-            _firstImpulse *= 5 + 1 * PlayerStats.Instance.SizeLevel;
+            _firstImpulse = _baseFirstImpulse * (5 + 1 * PlayerStats.Instance.SizeLevel);
         }
 
     }
@@ -117,7 +128,8 @@ public class PlayerMovement : MonoBehaviour
 
             CheckInput();
 
-            if (_moving)
+            // A touch that vanished without an Ended phase stops steering too.
+            if (_moving && Input.touchCount > 0)
             {
                 // The drag is measured since the last frame, not since the touch began, because
                 // the start position moves forward every frame.
@@ -144,6 +156,11 @@ public class PlayerMovement : MonoBehaviour
                 Player.Instance.Die();
                 _rb.isKinematic = true;
             }
+        }
+        else
+        {
+            // A dead player stays still until the next launch, even once the game is reset.
+            _canMove = false;
         }
 
     }

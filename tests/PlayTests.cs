@@ -74,6 +74,20 @@ public class PlayTests : GameTestBase
         return Ball.position.x - x;
     }
 
+    /// <summary>A steering touch that ends without an Ended phase: cancelled, or gone (null). Returns the sideways speed left.</summary>
+    static float SteerWithoutEnding(TouchPhase? last)
+    {
+        var start = new Vector2(540, 960);
+        EngineHost.Touch(start);
+        EngineHost.Frame();
+        EngineHost.Touch(start + new Vector2(300, 0), TouchPhase.Moved);
+        EngineHost.Frame();
+        EngineHost.Touch(last.HasValue ? start + new Vector2(300, 0) : (Vector2?)null, last ?? TouchPhase.Moved);
+        EngineHost.Frame();
+        EngineHost.Touch(null);
+        return Ball.GetComponent<Rigidbody>().velocity.x;
+    }
+
     [Fact]
     public void DragSteersScaledBySensitivityAlsoWithPlayerMovement()
     {
@@ -86,16 +100,32 @@ public class PlayTests : GameTestBase
         float fast = Steer();
         Assert.True(slow > 0.5f, "steered " + slow);
         Assert.True(fast > slow * 1.5f, slow + " then " + fast);
+        Assert.Equal(0, SteerWithoutEnding(TouchPhase.Canceled));
+        Assert.Equal(0, SteerWithoutEnding(null));
+        Assert.Empty(EngineHost.Errors);
 
         EngineHost.Reset();
         NewSession();
+        Environment.SetEnvironmentVariable("GAME_COHORT", "StrongerGravity");
         Open();
         Player.Instance.GetComponent<PlayerJoystickMovement>().enabled = false;
         Player.Instance.GetComponent<PlayerMovement>().enabled = true;
         Do("tap");
+        // The launch push is five times the base in this cohort, once.
+        Assert.InRange(Ball.position.z, 0.5f, 1.5f);
         Do("wait 0.5");
         Assert.True(Ball.position.z > 5);
         Assert.True(Steer() > 0.05f);
+        Assert.Equal(0, SteerWithoutEnding(TouchPhase.Canceled));
+        Assert.Equal(0, SteerWithoutEnding(null));
+        RunUntil(() => !Player.Instance.Alive);
+        Do("wait 3");
+        Assert.True(Player.Instance.Alive);
+        // The speed cap rose during the first run's ramp; the next run starts again from the base.
+        Do("tap");
+        float top = 0;
+        for (int i = 0; i < 120; i++, EngineHost.Frame()) top = Math.Max(top, Ball.GetComponent<Rigidbody>().velocity.magnitude);
+        Assert.InRange(top, 15, 20.01f);
         Assert.Empty(EngineHost.Errors);
     }
 
@@ -207,6 +237,9 @@ public class PlayTests : GameTestBase
         Do("tap");
         RunUntil(() => LevelManager.Instance.Level == 1);
         Assert.True(Player.Instance.Alive);
+        var levelIcon = Named<RectTransform>(Object.FindObjectOfType<LevelProgressionDisplayer>(), "PlayerIcon");
+        Assert.InRange(levelIcon.anchorMax.x, 0.9f, 1.1f);
+        Assert.Equal(levelIcon.anchorMin.x, levelIcon.anchorMax.x);
         var panel = Object.FindObjectOfType<LevelFinishDisplayer>();
         Assert.Equal(ScoreManager.Instance.CurrentScore.ToShortString(), Named<TextMeshProUGUI>(panel, "LevelGain").text);
         Assert.True(Named<ParticleSystem>(Object.FindObjectOfType<ParticlesOnFinish>(), "Fireworks").isPlaying);
@@ -237,6 +270,8 @@ public class PlayTests : GameTestBase
         int distance = int.Parse(Text("Distance"));
         Assert.True(distance > 0);
         Assert.Equal(Ball.position.z / 100, fill.fillAmount, 2);
+        var icon = Named<RectTransform>(bar, "PlayerIcon");
+        Assert.Equal(new[] { fill.fillAmount, fill.fillAmount }, new[] { icon.anchorMin.x, icon.anchorMax.x });
         Do("wait 0.5");
         Assert.True(int.Parse(Text("Distance")) > distance);
         RunUntil(() => !Player.Instance.Alive);
@@ -249,7 +284,9 @@ public class PlayTests : GameTestBase
         Assert.Equal(progress.TopDistance.ToString("0"), Text("Target"));
         Assert.Equal("0", Text("Distance"));
         Assert.Equal(0, fill.fillAmount);
-        Assert.True(Named<Transform>(bar, "BestIcon").gameObject.activeSelf);
+        var best = Named<RectTransform>(bar, "BestIcon");
+        Assert.True(best.gameObject.activeSelf);
+        Assert.Equal((float)(progress.BestDistance / progress.TopDistance), best.anchorMax.x, 3);
         Assert.Empty(EngineHost.Errors);
     }
 

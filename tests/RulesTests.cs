@@ -158,7 +158,14 @@ public class RulesTests : GameTestBase
         Environment.SetEnvironmentVariable("GAME_NO_VIDEO", null);
         Player.Instance.Die();
         Assert.Equal(0, menu.GameCountBuffer);
-        Assert.Single(new[] { menu.Power, menu.Size, menu.OfflineEarnings }, row => row.RVImg.enabled);
+        var offer = Assert.Single(new[] { menu.Power, menu.Size, menu.OfflineEarnings }, row => row.RVImg.enabled);
+
+        // Money earned since the offer: the next game puts the row back to buying.
+        PlayerStats.Instance.Money = 100000;
+        Events.Instance.Raise(new OnLaunchGameEvent());
+        Assert.True(!offer.RVImg.enabled && offer.CostText.enabled);
+        offer.Button.onClick.Invoke();
+        Assert.True(PlayerStats.Instance.Money < 100000);
     }
 
     [Fact]
@@ -183,6 +190,7 @@ public class RulesTests : GameTestBase
         Assert.Equal(0, ignored);
 
         fader.Loader.SwitchStage(Color.black, 0.2f, 1);
+        fader.Loader.SwitchStage(Color.black, 0.2f, "First");
         EngineHost.Run(0.4f);
         Assert.Equal(1, loads);
         Assert.Null(fader.Loader.Process);

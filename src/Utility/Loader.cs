@@ -41,6 +41,7 @@ namespace Utility
         private bool fading;
 
         private Color color = Color.black;
+        private Texture2D texture;
         private List<System.Action> instructions;
 
         private StageData nextStage;
@@ -85,8 +86,9 @@ namespace Utility
 
                 GUI.color = new Color(GUI.color.r, GUI.color.g, GUI.color.b, alpha);
 
-                // A new 1x1 texture is built on every GUI call while fading.
-                Texture2D tex = new Texture2D(1, 1);
+                // One 1x1 texture is built on the first GUI call and repainted on every call.
+                if (texture == null) texture = new Texture2D(1, 1);
+                Texture2D tex = texture;
                 tex.SetPixel(0, 0, color);
                 tex.Apply();
                 // Lowest depth draws this overlay above other GUI.
@@ -112,8 +114,7 @@ namespace Utility
         }
         private void LoadScenes(Color color, float fadeOutLength, float fadeInLength)
         {
-            // A request made while a fade is running is ignored, and so are the scenes already
-            // queued by the caller.
+            // A request made while a fade is running is ignored, scenes included.
             if (!fading)
             {
                 state = 1;
@@ -146,7 +147,8 @@ namespace Utility
 
                 GUI.color = new Color(GUI.color.r, GUI.color.g, GUI.color.b, alpha);
 
-                Texture2D tex = new Texture2D(1, 1);
+                if (texture == null) texture = new Texture2D(1, 1);
+                Texture2D tex = texture;
                 tex.SetPixel(0, 0, color);
                 tex.Apply();
                 GUI.depth = -int.MaxValue;
@@ -197,7 +199,8 @@ namespace Utility
         }
         public void SwitchStage(Color color, float fadeOutLength, float fadeInLength, string nextStage)
         {
-            // Reset runs even when LoadScenes then ignores the call because a fade is running.
+            // A fade under way keeps the scenes it was given.
+            if (fading) return;
             this.nextStage.Reset();
             this.nextStage.names.Add(nextStage);
             LoadScenes(color, fadeOutLength, fadeInLength);
@@ -208,6 +211,7 @@ namespace Utility
         }
         public void SwitchStage(Color color, float fadeOutLength, float fadeInLength, params int[] scenes)
         {
+            if (fading) return;
             nextStage.Reset();
             foreach (int item in scenes)
             {
@@ -221,6 +225,7 @@ namespace Utility
         }
         public void SwitchStage(Color color, float fadeOutLength, float fadeInLength, params string[] scenes)
         {
+            if (fading) return;
             nextStage.Reset();
             foreach (string item in scenes)
             {
