@@ -44,8 +44,8 @@ public class ExplosiveObject : MonoBehaviour
             if (hit.gameObject.layer == LayerMask.NameToLayer("Destructible"))
             {
                 Rigidbody[] childrenRigidbody = hit.GetComponentsInChildren<Rigidbody>();
-                // Runs once for each rigidbody under the hit collider, so Die or the force can be
-                // applied more than once to the same object.
+                // Runs once for each rigidbody under the hit collider, so Die can run more than
+                // once on the same object.
                 for (int i = 0; i < childrenRigidbody.Length; i++)
                 {
                     if (hit.gameObject.GetComponent<DestructibleObject>() != null)
@@ -63,6 +63,8 @@ public class ExplosiveObject : MonoBehaviour
                         rb.isKinematic = false;
                         hit.isTrigger = false;
                         rb.AddExplosionForce(ExPower, explosionPos, ExRadius, 3.0f);
+                        // The hit's own body is pushed once, whatever lies under it.
+                        break;
                     }
                     
                 }

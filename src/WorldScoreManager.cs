@@ -16,8 +16,10 @@ public class WorldScoreManager : MonoBehaviour
 
     private void OnEnable()
 	{
-		// Only four labels exist, so score events beyond the free ones are dropped with a log.
-		_worldScorePool.AddToPool(4, _worldScorePrefab);
+		// Only four labels exist, made on the first enable, so score events beyond the free ones
+		// are dropped with a log.
+		if (_worldScorePool.Base == null)
+			_worldScorePool.AddToPool(4, _worldScorePrefab);
 		Events.Instance.AddListener<OnScoreSpawnEvent>(HandleOnScoreSpawn);
 	}
 
